@@ -183,7 +183,7 @@ public class AudioManager : MonoBehaviour
 	/// dropped without any notice. isLoop has no effect here. Throws KeyNotFoundException for a
 	/// clip that SetupSounds did not register.
 	/// </summary>
-	public void PlaySound(Sounds.SoundClips soundClip, bool isLoop)
+	public void PlaySound(Sounds.SoundClips soundClip, bool isLoop = false)
 	{
 		for(int i = 0; i < audioSources.Count; i++)
 		{

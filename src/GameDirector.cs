@@ -257,7 +257,7 @@ public static class GameDirector
 	/// <summary>
 	/// These audio wrappers need InitAudio to have run first, since audioManager starts null.
 	/// </summary>
-	public static void PlaySound(Sounds.SoundClips soundClip, bool isLoop)
+	public static void PlaySound(Sounds.SoundClips soundClip, bool isLoop = false)
 	{
 		audioManager.PlaySound(soundClip, isLoop);
 	}

@@ -642,6 +642,7 @@ namespace UnityEngine
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		object waiting;
 		float until;
+		int ranFrame = -1;
 
 		public Routine(MonoBehaviour owner, IEnumerator e, string name)
 		{
@@ -661,6 +662,7 @@ namespace UnityEngine
 		{
 			if (done) return;
 			if (owner.destroyed || !owner.gameObject.activeInHierarchy) { Stop(); return; }
+			if (ranFrame == Time.frameCount) return;
 			if (waiting is WaitForSeconds && Time.time < until) return;
 			if (waiting is WWW && !((WWW)waiting).isDone) return;
 			if (waiting is Coroutine && !((Coroutine)waiting).done) return;
@@ -669,6 +671,7 @@ namespace UnityEngine
 
 		public void Run()
 		{
+			ranFrame = Time.frameCount;
 			while (stack.Count > 0)
 			{
 				IEnumerator e = stack.Peek();
