@@ -41,7 +41,10 @@ public class BuyCoinsManager : MonoBehaviour
 
 	public void Buy (int index)
 	{
-
+		if (!buying) {
+			buying = true;
+			BillingStore.Purchase (index, gameObject);
+		}
 	}
 
 	void FailedTransaction (string log)

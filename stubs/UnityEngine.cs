@@ -62,6 +62,10 @@ namespace UnityEngine
 			later.Clear();
 			pendingLevel = null;
 			SceneName = null;
+			// the plug-ins' own state goes too: a fresh player
+			BillingStore.PayForTests(0);
+			MobileNativeRateUs.Open = null;
+			Advertisements.Advertisement.initialized = false;
 		}
 
 		static void Clear()
