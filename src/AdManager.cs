@@ -28,6 +28,10 @@ public class AdManager : MonoBehaviour
 
 	void OnEnable()
 	{
+		// Once a session: the ad server's checks, then the ad type for this session.
+		StartCheckConnection();
+		StartCoroutine(GetAdSetting());
+		SetAdIndex();
 	}
 	
 	void OnDisable()

@@ -28,7 +28,7 @@ public static class GameDirector
 
 	public static bool gcAuthenticated = false;
 	public static bool hasAllUpgrades = false;
-	public static bool debug = true;
+	public static bool debug = false;
 
 	public static bool inGame = false;
 	public static bool gameOver = false;

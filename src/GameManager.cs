@@ -378,6 +378,7 @@ public class GameManager : MonoBehaviour {
 			enemies.Add(ufo1);
 			enemies.Add(sawEnemy);
 			enemies.Add(iceComet);
+			shieldSprite = shieldObj.GetComponent<tk2dAnimatedSprite>();
 			firstTimeInitialized = true;
 		}
 		
@@ -605,6 +606,14 @@ public class GameManager : MonoBehaviour {
 		canStun = DataManager.healthLvl >= 3 ? true : false;
 		stunChance = DataManager.healthLvl == 5 ? .8f : .85f;
 		shockwaveVisual.SetActive(false);
+		
+		// The slots hold the powerups assigned in the powerups scene, with their saved amounts.
+		powerup1Index = PlayerPrefs.GetInt("Powerup1");
+		powerup2Index = PlayerPrefs.GetInt("Powerup2");
+		slot1Amount = PlayerPrefs.GetInt("PowerupAmount" + powerup1Index.ToString());
+		slot2Amount = PlayerPrefs.GetInt("PowerupAmount" + powerup2Index.ToString());
+		nPowerup1Amount.text = slot1Amount.ToString();
+		nPowerup2Amount.text = slot2Amount.ToString();
 		
 		Resources.UnloadUnusedAssets();
 	}
@@ -1451,6 +1460,25 @@ public class GameManager : MonoBehaviour {
 			PlayerPrefs.SetInt("PowerupAmount" + index.ToString(), slotAmount);
 			slotAmountLabel.text = slotAmount.ToString();
 			StartCoroutine ("Dynamite", 0.5f);
+		}
+		
+		else if((index == 1 || index == 2 || (index == 4 && !sateliteOn)) && PlayerPrefs.GetInt("PowerupAmount" + index.ToString()) > 0) {
+			slotAmount --;
+			PlayerPrefs.SetInt("PowerupAmount" + index.ToString(), slotAmount);
+			slotAmountLabel.text = slotAmount.ToString();
+			//freeze stuns every enemy, mines, satellite
+			if(index == 1) {
+				ShockWave();
+			}
+			else if(index == 2) {
+				for(int i = 0; i < 3; i++) {
+					Instantiate(mine, GetSpawnPosition(5, 0), mine.transform.rotation);
+				}
+			}
+			else if(index == 4) {
+				sateliteOn = true;
+				sateliteGO.SetActiveRecursively(true);
+			}
 		}
 		
 	}

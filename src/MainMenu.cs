@@ -376,6 +376,7 @@ public class MainMenu : MonoBehaviour
 
 	public void DifficultyTo()
 	{
+		SetDifficultyAvailables();
 		cameraAnim.SetBool("DifficultyTo", true);
 		StartCoroutine(TurnOffCameraBool("DifficultyTo"));
 		uiScript.CameraAnim(true);
