@@ -208,6 +208,8 @@ namespace UnityEngine
 			copy.name = source.name + "(Clone)";
 			foreach (KeyValuePair<object, object> pair in map.ToArray())
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
+			// a copy has not been seen by a camera yet
+			foreach (Renderer r in map.Values.OfType<Renderer>()) r.seen = false;
 			return copy;
 		}
 
