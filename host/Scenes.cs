@@ -570,6 +570,10 @@ public static class Scenes
 		Button("QuitButton", gm.pauseBase, gm, "QuitGame");
 		gm.powerupButton1 = Button("Powerup1Button", panelGame, gm, "Powerup1Pressed").GetComponent<UIButton>();
 		gm.powerupButton2 = Button("Powerup2Button", panelGame, gm, "Powerup2Pressed").GetComponent<UIButton>();
+		// the shield and the dynamite show only once launched
+		gm.shieldObj = Obj("shieldObj", panelGame, null, false);
+		gm.shieldObj.AddComponent<tk2dAnimatedSprite>();
+		gm.dynamiteObj = Obj("dynamiteObj", panelGame, null, false);
 		// the in-game tutorial overlay of GameManager's own (older) tutorial steps: hidden until they run
 		gm.tutorialParent = Obj("GameTutorial", panelGame, null, false);
 		Filler.Fill(gm, panelGame.transform, Under(gm.tutorialParent, "buttonOkSpin", "tutorialText", "tutorialBox", "tutorialBackground", "tutorialArrow",
