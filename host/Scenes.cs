@@ -77,8 +77,6 @@ public static class Scenes
 		}
 		else
 			foreach (KeyValuePair<FieldInfo, object> p in initialStatics) p.Key.SetValue(null, Copy(p.Value));
-		MobileNativeRateUs.Open = null;
-		BillingStore.PayForTests(0);
 	}
 
 	static object Copy(object value)

@@ -349,9 +349,7 @@ namespace UnityEngine
 			foreach (Component c in components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb == null || mb.destroyed || !activeInHierarchy) continue;
-				if (!mb.awoken) { mb.awoken = true; mb.Call("Awake"); }
-				if (mb.enabled && activeInHierarchy) mb.Call("OnEnable");
+				if (mb != null && !mb.destroyed && activeInHierarchy) mb.Wake();
 			}
 			foreach (Transform child in transform.children.ToArray())
 				if (activeInHierarchy) child.gameObject.Activate();
@@ -365,9 +363,7 @@ namespace UnityEngine
 			foreach (Component c in components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb == null || mb.destroyed) continue;
-				mb.StopAll();
-				if (mb.enabled) mb.Call("OnDisable");
+				if (mb != null && !mb.destroyed) mb.Sleep();
 			}
 		}
 
@@ -377,17 +373,8 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
-			if (Running) Activate1(c);
+			if (Running && c is MonoBehaviour) ((MonoBehaviour)c).Wake();
 			return c;
-		}
-
-		void Activate1(Component c)
-		{
-			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb == null) return;
-			mb.awoken = true;
-			mb.Call("Awake");
-			if (mb.enabled) mb.Call("OnEnable");
 		}
 
 		public T GetComponent<T>() where T : class
@@ -491,12 +478,7 @@ namespace UnityEngine
 		internal override void DestroyNow()
 		{
 			if (destroyed) return;
-			if (this is MonoBehaviour && go.activeInHierarchy)
-			{
-				MonoBehaviour mb = (MonoBehaviour)this;
-				mb.StopAll();
-				if (mb.enabled) mb.Call("OnDisable");
-			}
+			if (this is MonoBehaviour && go.activeInHierarchy) ((MonoBehaviour)this).Sleep();
 			destroyed = true;
 			go.components.Remove(this);
 		}
@@ -514,11 +496,7 @@ namespace UnityEngine
 				enabledValue = value;
 				MonoBehaviour mb = this as MonoBehaviour;
 				if (mb == null || go == null || !go.Running) return;
-				if (value)
-				{
-					if (!mb.awoken) { mb.awoken = true; mb.Call("Awake"); }
-					mb.Call("OnEnable");
-				}
+				if (value) mb.Wake();
 				else mb.Call("OnDisable");
 			}
 		}
@@ -533,6 +511,20 @@ namespace UnityEngine
 		public bool useGUILayout { get; set; }
 
 		public static void print(object message) { Debug.Log(message); }
+
+		// Awake once, then OnEnable while enabled and still active
+		internal void Wake()
+		{
+			if (!awoken) { awoken = true; Call("Awake"); }
+			if (enabled && go.activeInHierarchy) Call("OnEnable");
+		}
+
+		// a deactivated or destroyed behaviour: its coroutines and invokes stop, then OnDisable
+		internal void Sleep()
+		{
+			StopAll();
+			if (enabled) Call("OnDisable");
+		}
 
 		static MethodInfo[] Methods(Type type, string name)
 		{
