@@ -24,6 +24,7 @@ public static class Program
 		Commands commands = new Commands(Console.Out);
 		Console.Out.WriteLine("scene " + scene + " (prefs: " + prefs + "); type help for the commands");
 		Scenes.Start(scene);
+		Engine.Frame();	// a scene is shown, and can be touched, after its first frame
 		commands.ReportErrors();
 
 		bool echo = Console.IsInputRedirected;
