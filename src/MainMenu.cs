@@ -377,6 +377,7 @@ public class MainMenu : MonoBehaviour
 	public void DifficultyTo()
 	{
 		SetDifficultyAvailables();
+		SetDifficulty();
 		cameraAnim.SetBool("DifficultyTo", true);
 		StartCoroutine(TurnOffCameraBool("DifficultyTo"));
 		uiScript.CameraAnim(true);

@@ -113,18 +113,17 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Difficulty_AnUnlockedTierIsChosenAndSaved()
 	{
-		SetPrefs(("DifficultyMedium", 1));
+		SetPrefs(("DifficultyMedium", 1), ("DifficultyInsane", 1), ("Difficulty", 2));
 		Start("GameScene");
 		Wait(1);
 		Press("MainMenu.DifficultyTo");
 		Wait(1.5f);
 		Assert.True(Shown("PanelDifficulty"));
+		Assert.True(Shown("difficultySprites2") && !Shown("difficultySprites1") && !Shown("difficultySprites0"));	// the saved one marked
 		Press("MainMenu.SetDifficultyButton 1");
 		Assert.Equal(1, Pref("Difficulty"));
 		Assert.True(Shown("difficultySprites1"));
-		Assert.False(Shown("difficultySprites0"));
-		Press("MainMenu.SetDifficulty");
-		Assert.True(Shown("difficultySprites1"));
+		Assert.False(Shown("difficultySprites2"));
 		Press("MainMenu.DifficultyBack");
 		Wait(1.5f);
 		Assert.True(Shown("PanelMenu") && Shown("PlayButton"));
