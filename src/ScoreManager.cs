@@ -204,7 +204,7 @@ public class ScoreManager : MonoBehaviour
 		}			
 		
 		// Post Game screen stuff
-		if(!unlockedHeater && !unlockedSaw)
+		if(!unlockedHeater && !unlockedSaw && !GameDirector.unlockedMedium && !GameDirector.unlockedInsane)
 		{
 			// With an unlock, the ad step waits until HidePopup instead.
 			StartCoroutine(WaitShowAd(3f));
@@ -419,6 +419,10 @@ public class ScoreManager : MonoBehaviour
 		{
 			StartCoroutine("UnlockPopupHeaterCoroutine");
 			shownHeater = true;
+		}
+		if((GameDirector.unlockedMedium || GameDirector.unlockedInsane) && !unlockedSaw && !unlockedHeater)
+		{
+			StartCoroutine("UnlockPopup");
 		}
 		Debug.Log("Finished Set Rank");
 	}

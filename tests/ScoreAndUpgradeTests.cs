@@ -76,6 +76,23 @@ public class ScoreAndUpgradeTests : GameTest
 	}
 
 	[Fact]
+	public void ScoreScreen_AnUnlockedDifficultyShowsItsPopupThenTheAdStepOnce()
+	{
+		PlayGame(("firstTimeScoreScene", 1), ("sawLvl", 1), ("heaterLvl", 1));
+		GameDirector.unlockedMedium = true;	// as SpawnManager.CheckDifUnlocks does at difficulty level 5
+		WaitUntil(() => Shown("PanelScore"), 60);
+		WaitUntil(() => Shown("UnlockPopup"), 6);
+		Assert.True(Shown("UnlockPopup"));
+		Assert.Equal("MEDIUM", Label("popDifficultyLabel"));
+		Assert.DoesNotContain("IN WAIT SHOW AD", Printed);	// the ad step waits for the popup
+		Click("UnlockOkButton");
+		Assert.False(Shown("UnlockPopup"));
+		Wait(4);
+		Assert.Single(Printed.Split('\n'), l => l.Contains("IN WAIT SHOW AD"));
+		Assert.True(Shown("Buttons") && Enabled("RestartButton"));
+	}
+
+	[Fact]
 	public void Upgrades_BuyingTheNextLevelTakesItsPriceAndRaisesTheLevel()
 	{
 		SetPrefs(("coins", 5000));
