@@ -423,6 +423,7 @@ public class Meteorit : MonoBehaviour {
 	}
 	
 	public void Explode () {
+		spawnScript.RemoveEntry (directorEnemyIndex);
 		Destroy(this.gameObject);
 	}
 	

@@ -45,7 +45,7 @@ public class Mine : MonoBehaviour {
 			Instantiate(explosion, this.transform.position, explosion.transform.rotation);
 			GameDirector.AddPowerupScore(10);
 			GameDirector.kills ++;
-			Destroy(other.gameObject);
+			other.gameObject.SendMessage("ExplodeEndWave");
 			Destroy(this.gameObject);
 		}
 		
@@ -53,9 +53,9 @@ public class Mine : MonoBehaviour {
 			Instantiate(explosion, this.transform.position, explosion.transform.rotation);
 			GameDirector.AddPowerupScore(10);
 			GameDirector.kills ++;
-			// The UFO's collider sits on a child, so the parent is destroyed to remove the whole
+			// The UFO's collider sits on a child, so the parent is told to remove the whole
 			// UFO.
-			Destroy(other.transform.parent.gameObject);
+			other.transform.parent.gameObject.SendMessage("ExplodeEndWave");
 			Destroy(this.gameObject);
 		}
 	}

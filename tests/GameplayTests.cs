@@ -104,6 +104,20 @@ public class GameplayTests : GameTest
 		}
 	}
 
+	[Theory]
+	[InlineData(2)]	// mines: a meteor runs into one
+	[InlineData(3)]	// dynamite
+	public void Powerups_EnemiesTheyBlowUpLeaveTheSpawnListSoTheRampageCanCome(int powerup)
+	{
+		PlayGame(("Difficulty", 1), ("DifficultyMedium", 1), ("Powerup1", powerup), ("PowerupAmount" + powerup, 1));
+		WaitUntil(() => Count("Meteorit") > 0, 30);
+		Press("GameManager.Powerup1Pressed");
+		WaitUntil(() => powerup == 2 ? Engine.Objects.Count(o => o.name == "Mine(Clone)") < 3 : GameDirector.kills > 0, 10);
+		Wait(0.1f);
+		Assert.True(GameDirector.kills > 0);
+		Assert.All(The<SpawnManager>().spawnedEnemies.Values, e => Assert.True(e != null));	// no entry of a gone enemy
+	}
+
 	[Fact]
 	public void Pause_FreezesTheGameUntilResumedAndReplayOrQuitGoThroughTheLoadingScene()
 	{
