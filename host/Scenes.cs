@@ -512,9 +512,9 @@ public static class Scenes
 			tentacles[i] = t;
 		}
 
-		// satellite powerup (switched on by the game; it orbits by turning its parent)
-		GameObject sateliteOrbit = Obj("SateliteOrbit");
-		GameObject sateliteGO = Obj("Satelite", sateliteOrbit, null, false);
+		// satellite powerup: the game switches its orbit on; it orbits by turning that parent and switches it off
+		GameObject sateliteOrbit = Obj("SateliteOrbit", (Transform)null, null, false);
+		GameObject sateliteGO = Obj("Satelite", sateliteOrbit);
 		sateliteGO.transform.localPosition = new Vector3(0, 5f, -1f);
 		Satelite satelite = sateliteGO.AddComponent<Satelite>();
 		satelite.laserObj = sateliteLaser;
@@ -555,7 +555,7 @@ public static class Scenes
 		gm.bossParent = bossParent;
 		gm.bossParticleSytem = bossBlood;
 		gm.myAudioManager = audioGO;
-		gm.sateliteGO = sateliteGO;
+		gm.sateliteGO = sateliteOrbit;
 		gm.tentacle1 = tentacles[0];
 		gm.tentacle2 = tentacles[1];
 		gm.tentacle3 = tentacles[2];

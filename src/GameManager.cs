@@ -469,6 +469,7 @@ public class GameManager : MonoBehaviour {
 		gameOver = false;
 		gamePaused = false;
 		gotStoredEnemyIndex = false;
+		sateliteOn = false;
 		
 		rampageTimer = 0;
 		

@@ -35,8 +35,8 @@ public class Satelite : MonoBehaviour {
 		
 		myTransform = transform;
 		
-		// Scheduled once in Start; re-enabling only resets the timer and alive flag, and Unity
-		// cancels Invoke calls on a deactivated object.
+		// Scheduled once in Start; re-enabling only resets the timer and alive flag, and the
+		// Invoke goes on while the object is deactivated.
 		InvokeRepeating("CheckEnemies", 0f, checkInterval);
 		
 	}

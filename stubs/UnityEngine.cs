@@ -519,10 +519,10 @@ namespace UnityEngine
 			if (enabled && go.activeInHierarchy) Call("OnEnable");
 		}
 
-		// a deactivated or destroyed behaviour: its coroutines and invokes stop, then OnDisable
+		// a deactivated or destroyed behaviour: its coroutines stop (invokes go on until CancelInvoke or Destroy), then OnDisable
 		internal void Sleep()
 		{
-			StopAll();
+			StopAllCoroutines();
 			if (enabled) Call("OnDisable");
 		}
 
@@ -606,13 +606,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			Engine.repeats.RemoveAll(r => r.owner == this && r.name == methodName);
-		}
-
-		// a deactivated object's coroutines and invokes stop
-		internal void StopAll()
-		{
-			StopAllCoroutines();
-			Engine.repeats.RemoveAll(r => r.owner == this);
 		}
 	}
 

@@ -94,10 +94,14 @@ public class GameplayTests : GameTest
 				Assert.True(Score >= 10 * ufos.Length);
 				break;
 			case 4:
-				Assert.True(Shown("Satelite"));
-				bool fired = false;
-				WaitUntil(() => fired |= Shown("SateliteLaser(Clone)"), 15);
-				Assert.True(fired);
+				for (int i = 0; i < 2; i++)	// after its 20 s a second one shows and fires too
+				{
+					if (i > 0) { WaitUntil(() => !Shown("Satelite") && !Shown("SateliteLaser(Clone)"), 25); Press("GameManager.Powerup1Pressed"); }
+					Assert.True(Shown("Satelite"));
+					bool fired = false;
+					WaitUntil(() => fired |= Shown("SateliteLaser(Clone)"), 15);
+					Assert.True(fired);
+				}
 				WaitUntil(() => Score > 0, 5);
 				Assert.True(Score > 0);	// its laser blew an enemy up
 				break;
@@ -194,6 +198,21 @@ public class GameplayTests : GameTest
 		Assert.Equal(int.Parse(left), Pref("PowerupAmount" + powerup));
 		Assert.Equal(presses > 1, Shown(powerup == 0 ? "shieldObj" : "Satelite"));
 		Assert.Equal(7, Pref("PowerupAmount2"));	// the other slot's stock is untouched
+	}
+
+	[Fact]
+	public void Powerups_ASatelliteStillOutWhenAGameIsQuitDoesNotBlockTheNextGames()
+	{
+		PlayGame(("Powerup1", 4), ("PowerupAmount4", 2));
+		Press("GameManager.Powerup1Pressed");
+		Press("GameManager.PauseGame");
+		Press("GameManager.QuitGame");
+		Wait(1.5f);
+		Press("MainMenu.Play");
+		Wait(5);
+		Press("GameManager.Powerup1Pressed");
+		Assert.Equal(0, Pref("PowerupAmount4"));
+		Assert.True(Shown("Satelite"));
 	}
 
 	[Fact]
