@@ -472,8 +472,10 @@ public static class Scenes
 		saw.sawUpgrade = Obj("SawUpgrade", saw.visualParent);
 		saw.sawUpgrade.transform.localPosition = new Vector3(0, -PlanetRadius, 0);
 		saw.sawUpgrade.AddComponent<tk2dAnimatedSprite>();
-		saw.sawUpgrade.AddComponent<SawMove>().parent = saw.visualParent;
-		saw.sawVisual = saw.sawUpgrade;
+		saw.sawVisual = Obj("SawVisual", saw.visualParent);	// the visual it shoots from level 4, built like sawVisualPrefab
+		saw.sawVisual.transform.localPosition = new Vector3(0, -PlanetRadius, 0);
+		saw.sawVisual.AddComponent<tk2dAnimatedSprite>();
+		saw.sawVisual.AddComponent<SawMove>().parent = saw.visualParent;
 		saw.sawVisualPrefab = sawVisualPrefab;
 		Filler.Fill(saw, sawVisuals.transform, null);
 

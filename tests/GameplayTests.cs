@@ -232,6 +232,28 @@ public class GameplayTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 	}
 
+	[Fact]
+	public void Weapons_TheSawFromLevel4ShootsItsVisualAndStillDoesInTheNextGame()
+	{
+		PlayGame(("firstTimeScoreScene", 1), ("sawLvl", 5));
+		int shots = 0;
+		GameObject visual = The<Saw>().sawVisual;
+		Func<int, bool> shot = n => { if (The<Saw>().sawVisual != visual) { shots++; visual = The<Saw>().sawVisual; } return shots >= n; };
+		WaitUntil(() => shot(2), 25);
+		Assert.Equal(2, shots);
+		WaitUntil(() => Shown("PanelScore"), 90);
+		Wait(4);
+		Assert.True(Shown("Buttons") && Shown("RestartButton"));
+		Press("ScoreManager.Replay");
+		Wait(2);
+		Press("MainMenu.Play");
+		Wait(5);
+		Assert.True(Shown("SawVisuals"));
+		visual = The<Saw>().sawVisual;
+		WaitUntil(() => shot(3), 12);
+		Assert.Equal(3, shots);
+	}
+
 	[Theory]
 	[InlineData(0, 0, 1)]
 	[InlineData(1, 0, 3)]
