@@ -39,8 +39,11 @@ public class AdManager : MonoBehaviour
 	}
 	public void Init()
 	{	
+#if UNITY_IPHONE
 		gameIdUnity = gameIdUnityIos;
+#else
 		gameIdUnity = gameIdUnnityAndroid;
+#endif
 
 
 		scoreScript = GameObject.FindGameObjectWithTag ("ScoreManager").GetComponent<ScoreManager> ();
@@ -78,8 +81,8 @@ public class AdManager : MonoBehaviour
 
 
 	/// <summary>
-	/// Finished and Skipped both report the flag set by the latest ShowAd. Failed always reports
-	/// false.
+	/// Finished reports the flag set by the latest ShowAd. Skipped and Failed always report
+	/// false, so a skipped reward ad gives no reward.
 	/// </summary>
 	private void AdCallbackHandler (ShowResult result)
 	{
@@ -90,7 +93,7 @@ public class AdManager : MonoBehaviour
 				break;
 			case ShowResult.Skipped:
 				Debug.Log ("Player skipped Ad");
-				scoreScript.FinishedRewardAd (rewardAd);
+				scoreScript.FinishedRewardAd (false);
 				break;
 			case ShowResult.Failed:
 				Debug.Log ("Ad Failed");

@@ -296,8 +296,7 @@ public class AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops every sound source. Each call also appends the bullet sources to soundSources again,
-	/// so the list grows by gunBulletsSources.Length per call.
+	/// Stops every sound source, and adds any bullet source that soundSources does not hold yet.
 	/// </summary>
 	public void ResetSounds()
 	{
@@ -308,7 +307,7 @@ public class AudioManager : MonoBehaviour
 		
 		foreach(AudioSource source in gunBulletsSources)
 		{
-			soundSources.Add(source);
+			if(!soundSources.Contains(source)) soundSources.Add(source);
 		}
 	}
 

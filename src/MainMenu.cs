@@ -591,6 +591,7 @@ public class MainMenu : MonoBehaviour
         // buttonColors: red (171,15,15) when off, green (15,171,35) when on.
         musicSprite.color = buttonColors[System.Convert.ToInt32(GameDirector.musicOn)];
         soundsSprite.color = buttonColors[System.Convert.ToInt32(GameDirector.soundOn)];
+        tutorialSprite.color = buttonColors[System.Convert.ToInt32(GameDirector.replayTutorial)];
     }
 
     #endregion

@@ -23,6 +23,8 @@ public class OptionsManager : MonoBehaviour {
 	int lightIndex;
 	
 	void Start () {
+		musicOnBool = PlayerPrefs.GetInt("MusicOn") == 1;
+		soundOnBool = PlayerPrefs.GetInt("SoundOn") == 1;
 		if(musicOnBool) {
 			NGUITools.SetActive(musicOn.gameObject, true);
 			NGUITools.SetActive(musicOff.gameObject, false);
@@ -102,6 +104,7 @@ public class OptionsManager : MonoBehaviour {
 			NGUITools.SetActive(musicOff.gameObject, false);
 			
 			PlayerPrefs.SetInt("MusicOn", 1);
+			musicOnHandle.spriteName = "switch_on";
 			// Assumes the music object was spawned from a prefab earlier, as the lookup goes by
 			// its clone name.
 			GameObject musicObject = GameObject.Find("MusicObject(Clone)");
@@ -112,6 +115,7 @@ public class OptionsManager : MonoBehaviour {
 			NGUITools.SetActive(musicOff.gameObject, true);
 			
 			PlayerPrefs.SetInt("MusicOn", 0);
+			musicOnHandle.spriteName = "switch_off";
 			GameObject musicObject = GameObject.Find("MusicObject(Clone)");
 			musicObject.audio.volume = 0f;
 		}
@@ -129,6 +133,7 @@ public class OptionsManager : MonoBehaviour {
 			NGUITools.SetActive(soundOff.gameObject, false);
 			
 			PlayerPrefs.SetInt("SoundOn", 1);
+			soundOnHandle.spriteName = "switch_on";
 			
 			GameDirector.soundOn = true;
 		}else {
@@ -136,6 +141,7 @@ public class OptionsManager : MonoBehaviour {
 			NGUITools.SetActive(soundOff.gameObject, true);
 			
 			PlayerPrefs.SetInt("SoundOn", 0);
+			soundOnHandle.spriteName = "switch_off";
 			
 			GameDirector.soundOn = false;
 		}

@@ -265,13 +265,13 @@ public class ScoreManager : MonoBehaviour
 				if(totalScore > rewardTresholds[0] && totalScore < rewardTresholds[1])
 				{
 					rewardIndex = 0; 
-				} else if(totalScore > rewardTresholds[1] && totalScore < rewardTresholds[2])
+				} else if(totalScore >= rewardTresholds[1] && totalScore < rewardTresholds[2])
 				{
 					rewardIndex = 1;
-				} else if(totalScore > rewardTresholds[2] && totalScore < rewardTresholds[3])
+				} else if(totalScore >= rewardTresholds[2] && totalScore < rewardTresholds[3])
 				{
 					rewardIndex = 2;
-				} else if(totalScore > rewardTresholds[3])
+				} else if(totalScore >= rewardTresholds[3])
 				{
 					rewardIndex = 3;
 				}

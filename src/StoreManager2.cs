@@ -231,10 +231,11 @@ public class StoreManager2 : MonoBehaviour
 					SetUpPlanetSlots();
 					
 					canBuy = false;
+					// The weapon is owned now: the button shows Select.
+					SetWeapon();
 				}
 			}
-			
-			if(canSelect)
+			else if(canSelect)
 			{
 				string slotString = "Slot" + slotIndex.ToString();
 				

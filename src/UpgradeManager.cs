@@ -128,6 +128,12 @@ public class UpgradeManager : MonoBehaviour
 			ShowInApps();
 			coinsButtonGlow.GetComponent<Animation>().enabled = false;
 		}
+		else if(tutorialIndex == 1)
+		{
+			tutorialIndex = 2;
+			ShowUpgradeTutorial(tutorialIndex);
+			tutorialOn = true;
+		}
 	}
 	
 	void CreateButtons()
@@ -208,6 +214,10 @@ public class UpgradeManager : MonoBehaviour
 			if(DataManager.GetData(DataManager.DataType.coins) >= activeButton.price)
 			{
 				buyButton.SetActive(true);
+			}
+			else
+			{
+				buyButton.SetActive(false);
 			}
 		}
 		else

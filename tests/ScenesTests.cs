@@ -228,6 +228,7 @@ public class ScenesTests : GameTest
 	[Fact]
 	public void Options_SoundAndMusicSwitchesSaveCreditsAndLightsCycleVisitUsAndHome()
 	{
+		SetPrefs(("MusicOn", 1), ("SoundOn", 1));
 		Start("Options");
 		Wait(0.1f);
 		AudioSource music = Obj("MusicObject(Clone)").GetComponent<AudioSource>();
@@ -267,5 +268,9 @@ public class ScenesTests : GameTest
 		Assert.Equal(musicOn == 0, Shown("musicOff"));
 		Assert.Equal(soundOn == 1, Shown("soundOn"));
 		Assert.Equal(musicOn == 1 ? "switch_on" : "switch_off", Sprite("musicOnHandle"));
+		Press("OptionsManager.MusicPressed");	// one press turns the saved setting over
+		Press("OptionsManager.SoundPressed");
+		Assert.Equal(1 - musicOn, Pref("MusicOn"));
+		Assert.Equal(1 - soundOn, Pref("SoundOn"));
 	}
 }

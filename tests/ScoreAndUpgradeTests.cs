@@ -64,7 +64,12 @@ public class ScoreAndUpgradeTests : GameTest
 		Assert.True(Shown("PanelUpgrade") && Shown("UpgradeTutorial"));
 		Wait(2.1f);
 		Press("UpgradeManager.HideUpgradeTutorial");
+		Assert.True(Shown("UpgradeTutorial"));	// the coin-store step
+		Wait(2.1f);
+		Press("UpgradeManager.HideUpgradeTutorial");
 		Assert.False(Shown("UpgradeTutorial"));
+		Assert.True(Shown("InAppsMenu"));
+		Press("UpgradeManager.HideInApps");
 		Assert.Equal(2, Pref("UpgradeSceneVisits"));
 		Press("MainMenu.UpgradeMenuBack");
 		Assert.True(Shown("PanelScore"));
@@ -174,7 +179,8 @@ public class ScoreAndUpgradeTests : GameTest
 		Assert.False(Shown("InAppsMenu"));
 		Wait(2);
 		Press("UpgradeManager.HideUpgradeTutorial");
-		Press("UpgradeManager.ShowInApps");
+		Wait(2.1f);
+		Press("UpgradeManager.HideUpgradeTutorial");	// the coin-store step opens the coin shop
 		Click("Button0_2");
 		Press("UpgradeManager.BuyUpgrade");
 		Assert.Equal("Gattington", Label("nameLabel"));
