@@ -105,7 +105,7 @@ public class BloodParticle : MonoBehaviour {
 			}
 
 		}
-		if(type == 3 || type == 4 || type == 5) //saw
+		else if(type == 3 || type == 4 || type == 5) //saw
 		{
 			float rand = Random.Range(0f,1f);
 			// For saw types: 0.6 to 0.8 gives a limb, 0.8 to 1 gives a pool for type 3, a gib for

@@ -1141,10 +1141,9 @@ public class GameManager : MonoBehaviour {
 					
 					int index = Random.Range(0, unlockedEnemies.Count);
 					rampageEnemy = unlockedEnemies[index];
-					// Rerolls until the type differs from the last rampage; with only one unlocked
-					// type equal to the last one this loop never ends. The initial 5 matches no
-					// type, so the first rampage may pick any.
-					while(rampageEnemy == lastRampageEnemy) {
+					// Rerolls until the type differs from the last rampage, unless only one type is
+					// unlocked. The initial 5 matches no type, so the first rampage may pick any.
+					while(rampageEnemy == lastRampageEnemy && unlockedEnemies.Count > 1) {
 						int index2 = Random.Range(0, unlockedEnemies.Count);
 						rampageEnemy = unlockedEnemies[index2];
 					}
@@ -1279,7 +1278,7 @@ public class GameManager : MonoBehaviour {
 		TurnTutorialObjects(false);
 		hand.SetActiveRecursively(false);
 		canRotatePlanetTutorial = false;
-		planetHandle.transform.localRotation = new Quaternion(0, 0, 0, 0);
+		planetHandle.transform.localRotation = Quaternion.identity;
 		
 		tutorialIndex ++;
 		SetTutorialText(tutorialIndex);

@@ -246,6 +246,8 @@ public class GatlingGun : MonoBehaviour
 		yield return new WaitForSeconds(time);
 		SetOvercharge(false);
 		overChargeOn = false;
+		// The next ShootLaser sees the beam as off, so it plays the normal animation again.
+		beamOn = false;
 	}
 	
 	void SetOvercharge(bool on)
@@ -261,13 +263,14 @@ public class GatlingGun : MonoBehaviour
 		frameTimer += Time.deltaTime;
 		if(frameTimer > frameLength)
 		{
+			float tickTime = frameTimer;
 			frameTimer = 0.0f;
 			if(enemiesInVision < 0) enemiesInVision = 0;
 			if(enemiesInVision > 0) 
 			{
-				// Spin uses the deltaTime of the one frame that passed the gate, not the whole
-				// frame interval, so spin-up is slower than 12 per second.
-				actualSpeed += accelerateSpeedUp * Time.deltaTime;
+				// Spin uses the whole time since the last tick, so spin-up is 12 per second
+				// whatever the frame rate.
+				actualSpeed += accelerateSpeedUp * tickTime;
 				actualSpeed = Mathf.Clamp(actualSpeed, 0.0f, maxSpeed);
 			}
 			else
@@ -279,7 +282,7 @@ public class GatlingGun : MonoBehaviour
 				}
 				
 				
-				actualSpeed -= accelerateSpeedDown * Time.deltaTime * bossMul;
+				actualSpeed -= accelerateSpeedDown * tickTime * bossMul;
 				if(actualSpeed < 0.0f) actualSpeed = 0.0f;
 			}
 			
@@ -312,7 +315,7 @@ public class GatlingGun : MonoBehaviour
 			
 			// shootIndex ping-pongs between 0 and 1. Each wall hit flips direction and fires from
 			// the matching spawn, so the two barrels alternate.
-			shootIndex += shootSpeed*	Time.deltaTime * shootPingSign;
+			shootIndex += shootSpeed*	tickTime * shootPingSign;
 		
 			if(shootIndex > 1.0f)
 			{

@@ -372,6 +372,11 @@ public class HeaterEnemy : MonoBehaviour
 			heaterScript.CheckHeaterOn();
 			GameDirector.heaterDamage += 10;
 			gmScript.TakeDamage(10);
+			heaterScript.allComets.Remove(gameObject);
+			if (mainCharged)
+			{
+				heaterScript.gotMainCharged = false;
+			}
 			Destroy(gameObject);
 		}
 	}

@@ -288,8 +288,11 @@ public class Meteorit : MonoBehaviour {
 					speed *= 2;
 					
 					GameDirector.AddScore(10);
-					GameDirector.kills++;
+					if(!isRampageEnemy) {
+						GameDirector.kills++;
+					}
 					GameManager.comboChain++;
+					spawnScript.RemoveEntry(directorEnemyIndex);
 					
 					// The second castle type sends the meteor back out as a trigger on a widening
 					// spiral instead of a straight line.

@@ -171,6 +171,8 @@ public class PlayerScript : MonoBehaviour {
 						GameDirector.fastSpinning = false;
 						fastSpinTimer = 0;
 					}
+				}else {
+					fastSpinTimer = 0;
 				}
 			}
 		}

@@ -385,6 +385,7 @@ public class Saw : MonoBehaviour {
 		addedSawTime = 0;
 		sawAnimVisual.Stop();
 		sawIsOn = false;
+		startedSawAnim = false;
 		audioManager.PlaySawLoop(false);
 	}
 	

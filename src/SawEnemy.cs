@@ -210,6 +210,8 @@ public class SawEnemy : MonoBehaviour {
 	
 	public void DoDamage(float damage){
 		
+		// Dead already ran for a hit earlier in this frame.
+		if(health <= 0) return;
 		health -= damage;
 		
 		if(health <= 0){
@@ -296,7 +298,7 @@ public class SawEnemy : MonoBehaviour {
 		
 		if(inList) sawScript.enemiesArray[listIndex] = null;
 		
-		if(inList) spawnScript.RemoveEntry(directorEnemyIndex);
+		spawnScript.RemoveEntry(directorEnemyIndex);
 		explosionScript.SpawnBlood(visualGlow.transform.position, 3);
 		Destroy(gameObject);
 	}

@@ -64,9 +64,9 @@ public class Shield : MonoBehaviour
 			renderer.material.SetTextureOffset ("_MainTex", offset);
 			renderer.material.SetTextureScale ("_MainTex", size);
 
-			// Stops on frame 30, at about 1.2 s; a frame skipped at a low frame rate lets it keep
-			// looping until index 30 is hit.
-			if(index == 30)
+			// Stops on frame 30, at about 1.2 s, or on the first frame past it when a slow frame
+			// skips it.
+			if(index >= 30)
 			{
 				playAnim = false;
 			}

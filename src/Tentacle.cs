@@ -448,6 +448,9 @@ public class Tentacle : MonoBehaviour
         isOver = true;
         myAnim.Play(animNames[2]);
         StopAllCoroutines();
+        // The stopped OffsetMove would have ended the flashing.
+        CancelInvoke("FlashingTexture");
+        myMat.mainTexture = normalTexture;
         exlamationMark.SetActive(false);
     }
     /// <summary>

@@ -58,6 +58,7 @@ public class Ufo : MonoBehaviour
 	public GameObject freezeVisual;
 	public GameObject freezeVisual2;
 	private bool playerHasLaser;
+	private bool exploded;
 
 	// Use this for initialization
 	void Start () 
@@ -96,6 +97,7 @@ public class Ufo : MonoBehaviour
 		}
 		// grab our stats determine by the director at spawn
 		health = GameDirector.ufoHealth;
+		maxHealth = health;
 		speed = GameDirector.ufoSpeed;
 		attackInterval = GameDirector.ufoAttackInterval;
 		attackDistance = GameDirector.ufoAttackDistance;
@@ -205,16 +207,14 @@ public class Ufo : MonoBehaviour
 		else
 		{
 			// laserTimer starts at Time.time when the saucer reaches range and then grows by
-			// deltaTime each frame, so it tracks game time. lastAttackTime starts at 0, so the
-			// first check passes at once.
+			// deltaTime each frame it is not stunned; lastAttackTime is read off the same clock.
+			// lastAttackTime starts at 0, so the first check passes at once.
 			laserTimer += Time.deltaTime;
 			if(laserTimer>lastAttackTime+attackInterval)
 			{
-				lastAttackTime = Time.time;
-				// The damage sent is the value set on the previous hit. The first shot sends 0,
-				// because damage is only set after the message.
-				gameManager.SendMessage("TakeDamage", damage);
+				lastAttackTime = laserTimer;
 				damage = damageValue;
+				gameManager.SendMessage("TakeDamage", damage);
 				GameDirector.ufoDamage += damage;
 			}
 		}
@@ -223,6 +223,9 @@ public class Ufo : MonoBehaviour
 	// Called when this ENEMY is killed
 	public void Explode()
 	{
+		// Two hits in one frame both reach here before the object is destroyed; count it once.
+		if(exploded) return;
+		exploded = true;
 		// create an explosion!
 		explosionScript.SpawnBlood(transform.position, 3);
 		GameDirector.PlaySound(Sounds.SoundClips.ufoExplode);

@@ -56,9 +56,9 @@ public class UfoExplosion : MonoBehaviour
         renderer.material.SetTextureOffset ("_MainTex", offset);
         renderer.material.SetTextureScale ("_MainTex", size);
 
-		// At 30 fps, frame 25 comes about 0.83 s in. Checking 26 as well catches a frame step that
-		// skips over 25.
-		if(index == 25 || index == 26) Destroy(gameObject);
+		// At 30 fps, frame 25 comes about 0.83 s in; any later frame catches a slow frame step
+		// that skips over it.
+		if(index >= 25) Destroy(gameObject);
 		
 	}
 }
