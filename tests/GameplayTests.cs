@@ -266,4 +266,71 @@ public class GameplayTests : GameTest
 		Assert.Equal(gatling >= 4, Shown("VisionUpgrade"));
 		Assert.Equal(gatling < 4, Shown("VisionNormal"));
 	}
+
+	[Fact]
+	public void Weapons_TheGatlingSpinsUpAt12ASecond()
+	{
+		PlayGame();
+		GatlingGun gun = The<GatlingGun>();
+		gun.enemiesInVision = 1;	// as its vision does for an enemy in sight
+		Wait(0.5f);
+		Assert.InRange(gun.gatlingGunSpeed, 50f, 70f);	// 0.5 s at 12 a second, of a top speed of 10 -> 60
+	}
+
+	[Fact]
+	public void Weapons_TheLaserBeamComesBackAfterAnOvercharge()
+	{
+		PlayGame(("gatlingLvl", 5), ("healthLvl", 5));
+		GatlingGun gun = The<GatlingGun>();
+		tk2dAnimatedSprite beam = gun.laserVisual.GetComponent<tk2dAnimatedSprite>();
+		Func<bool> inSight = () => { gun.enemiesInVision = Math.Max(gun.enemiesInVision, 1); return true; };	// as its vision does for an enemy in sight
+		Defend(() => inSight() && gun.overChargeOn, 40);
+		Assert.Equal("LaserOvercharge", beam.CurrentClip.name);
+		Defend(() => inSight() && !gun.overChargeOn, 10);
+		Wait(0.1f);
+		Assert.Equal("LaserNormal", beam.CurrentClip.name);
+	}
+
+	[Fact]
+	public void Enemies_ASaucerKilledTwiceInOneFrameCountsOnceAndAStunDoesNotSlowItsAttacks()
+	{
+		PlayGame(("Powerup1", 1), ("PowerupAmount1", 1));
+		WaitUntil(() => Count("Ufo") >= 2, 30);
+		Ufo dying = The<Ufo>();
+		int kills = GameDirector.kills, score = GameDirector.score;
+		dying.GetBulletDamage(1000);	// two bullets in the same frame
+		dying.GetBulletDamage(1000);
+		Wait(0.1f);
+		Assert.Equal(kills + 1, GameDirector.kills);
+		Assert.Equal(score + GameDirector.ufoScore, GameDirector.score);
+
+		Ufo ufo = null;
+		WaitUntil(() => (ufo = Engine.Components<Ufo>().FirstOrDefault(u => u.laser.activeSelf && u.transform.position.magnitude < GameDirector.ufoAttackDistance)) != null, 40);	// in range, attacking
+		The<GameManager>().isOn = false;	// no more spawns: this saucer is the only attacker
+		foreach (GameObject other in GameObject.FindGameObjectsWithTag("Ufo").Concat(GameObject.FindGameObjectsWithTag("Meteorit")))
+			if (other != ufo.gameObject) other.SendMessage("ExplodeEndWave");
+		Wait(0.1f);
+		Func<float> nextAttack = () => { int d = GameDirector.ufoDamage; WaitUntil(() => GameDirector.ufoDamage != d, 10); return Time.time; };
+		Press("GameManager.Powerup1Pressed");	// freeze: every enemy stunned for 2 s
+		Wait(2.1f);
+		float first = nextAttack();
+		Assert.InRange(nextAttack() - first, 1.4f, 1.7f);	// every 1.5 s, as before the stun
+	}
+
+	[Fact]
+	public void Enemies_AnIceCometMainChargedThatReachesThePlanetFreesTheCharge()
+	{
+		PlayGame(("Difficulty", 1), ("DifficultyMedium", 1), ("heaterLvl", 1), ("healthLvl", 5));
+		HeaterEnemy comet = null;
+		WaitUntil(() => (comet = Engine.Components<HeaterEnemy>().FirstOrDefault()) != null, 60);
+		Heater heater = The<Heater>();
+		comet.mainCharged = heater.gotMainCharged = true;	// as it entering the beam in an overcharge does
+		GameObject go = comet.gameObject;
+		Aim(-comet.transform.position, 90, 30);	// the heater looks away
+		comet.transform.position = comet.transform.position.normalized * 4;	// near the planet: it lands
+		WaitUntil(() => go == null, 10);
+		Assert.Equal(10, GameDirector.heaterDamage);	// it landed
+		Assert.False(heater.gotMainCharged);
+		Assert.DoesNotContain(heater.allComets, c => ReferenceEquals(c, go));
+	}
 }
