@@ -324,7 +324,7 @@ public class GameplayTests : GameTest
 		HeaterEnemy comet = null;
 		WaitUntil(() => (comet = Engine.Components<HeaterEnemy>().FirstOrDefault()) != null, 60);
 		Heater heater = The<Heater>();
-		comet.mainCharged = heater.gotMainCharged = true;	// as it entering the beam in an overcharge does
+		comet.mainCharged = heater.gotMainCharged = true;	// as entering the beam during an overcharge does
 		GameObject go = comet.gameObject;
 		Aim(-comet.transform.position, 90, 30);	// the heater looks away
 		comet.transform.position = comet.transform.position.normalized * 4;	// near the planet: it lands
