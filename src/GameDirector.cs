@@ -216,8 +216,7 @@ public static class GameDirector
 	{
 		// Time for a UFO to travel from spawn radius to attack distance, plus one attack interval:
 		// (20 - 6) / 2 + 1.5 = 8.5 seconds.
-		float _timer = ((spawnRadiuses[1] - ufoAttackDistance) / ufoSpeed) + ufoAttackInterval; 
-		return _timer;
+		return ((spawnRadiuses[1] - ufoAttackDistance) / ufoSpeed) + ufoAttackInterval;
 	}
 
 	public static float GetMeteorTimer()

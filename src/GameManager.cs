@@ -451,7 +451,7 @@ public class GameManager : MonoBehaviour {
 		
 		// Rampage trigger is a kill count within about plus or minus 10 percent of the threshold,
 		// e.g. a threshold of 100 gives 90 to 109 after truncation.
-		rampageKills = killsBonus + (int)Random.Range(((float)rampageBonus * 0.9f),(rampageBonus + ((float)rampageBonus * 0.1f)));
+		rampageKills = killsBonus + (int)Random.Range((rampageBonus * 0.9f),(rampageBonus + (rampageBonus * 0.1f)));
 		
 		
 		
@@ -515,7 +515,7 @@ public class GameManager : MonoBehaviour {
 		
 		// Boss trigger spread is wider, 70 to 130 percent, e.g. a threshold of 100 gives 70 to
 		// 129.
-		bossKills = killsBonus + (int)Random.Range(((float)bossBonus * 0.7f),(bossBonus + ((float)bossBonus * 0.3f)));
+		bossKills = killsBonus + (int)Random.Range((bossBonus * 0.7f),(bossBonus + (bossBonus * 0.3f)));
 		
 		bossDuration = GameDirector.bossDuration[GameDirector.difficultyLevel];
 		
@@ -659,7 +659,7 @@ public class GameManager : MonoBehaviour {
 		
 		
 		
-		nHealth.fillAmount =  (float)health / (float)healthMax;
+		nHealth.fillAmount =  (float)health / healthMax;
 		
 		// Only the last touch is kept in the field.
 		int fingers = Input.touchCount;
@@ -870,8 +870,6 @@ public class GameManager : MonoBehaviour {
 			}
 			
 			
-			float progressStart = 75;
-			float progressEnd = 542;
 			/*Stage Progress Bar*/
 			
 			
@@ -1091,7 +1089,7 @@ public class GameManager : MonoBehaviour {
 					
 					// The next boss is scheduled relative to current kills, at 70 to 130 percent
 					// of the threshold for the current difficulty.
-					bossKills = GameDirector.kills + (int)Random.Range((float)bossBonus * 0.7f, ( bossBonus + (bossBonus * 0.3f)));
+					bossKills = GameDirector.kills + (int)Random.Range(bossBonus * 0.7f, ( bossBonus + (bossBonus * 0.3f)));
 					
 					if(bossKills < (rampageKills + 10) && bossKills > (rampageKills - 10)) {
 						bossKills += Random.Range(15, 25);
@@ -1139,13 +1137,11 @@ public class GameManager : MonoBehaviour {
 					
 					GameDirector.PlayVO(Sounds.SoundClips.Rampage);
 					
-					int index = Random.Range(0, unlockedEnemies.Count);
-					rampageEnemy = unlockedEnemies[index];
+					rampageEnemy = unlockedEnemies[Random.Range(0, unlockedEnemies.Count)];
 					// Rerolls until the type differs from the last rampage, unless only one type is
 					// unlocked. The initial 5 matches no type, so the first rampage may pick any.
 					while(rampageEnemy == lastRampageEnemy && unlockedEnemies.Count > 1) {
-						int index2 = Random.Range(0, unlockedEnemies.Count);
-						rampageEnemy = unlockedEnemies[index2];
+						rampageEnemy = unlockedEnemies[Random.Range(0, unlockedEnemies.Count)];
 					}
 					
 					lastRampageEnemy = rampageEnemy;
@@ -1180,7 +1176,7 @@ public class GameManager : MonoBehaviour {
 					GameDirector.isRampage = false;
 					int rampageBonus = GameDirector.rampageTresholds[GameDirector.difficultyLevel];
 					
-					rampageKills = GameDirector.kills + (int)Random.Range((float)rampageBonus * 0.9f, ( rampageBonus + (rampageBonus * 0.1f)));
+					rampageKills = GameDirector.kills + (int)Random.Range(rampageBonus * 0.9f, ( rampageBonus + (rampageBonus * 0.1f)));
 					
 					// Keeps the next rampage at least 5 kills away when it would land within 10
 					// kills of the boss.
@@ -1352,13 +1348,13 @@ public class GameManager : MonoBehaviour {
 		
 	}
 	
-	private void TurnTutorialObjects(bool index) {
-			tutorialHealth.SetActiveRecursively(index);
-			tutorialPowerup1.SetActiveRecursively(index);
-			tutorialPowerup2.SetActiveRecursively(index);
-			tutorialFwd.SetActiveRecursively(index);
-			tutorialScore.SetActiveRecursively(index);
-			tutorialPause.SetActiveRecursively(index);
+	private void TurnTutorialObjects(bool active) {
+			tutorialHealth.SetActiveRecursively(active);
+			tutorialPowerup1.SetActiveRecursively(active);
+			tutorialPowerup2.SetActiveRecursively(active);
+			tutorialFwd.SetActiveRecursively(active);
+			tutorialScore.SetActiveRecursively(active);
+			tutorialPause.SetActiveRecursively(active);
             NGUITools.SetActive(screenAlien.gameObject, false);
             NGUITools.SetActive(screenMeteor.gameObject, false);
 			buttonOkSpin.SetActiveRecursively(false);
@@ -1665,13 +1661,13 @@ public class GameManager : MonoBehaviour {
 		GameObject[] allMeteors = GameObject.FindGameObjectsWithTag("Meteorit");
 		
 		foreach(GameObject tempAlien in allAliens) {
-			GameDirector.AddScore(10);
+			GameDirector.AddScore(GameDirector.ufoScore);
 			GameDirector.kills ++;
 			tempAlien.SendMessage("Explode");
 		}
 		
 		foreach(GameObject tempMeteor in allMeteors) {
-			GameDirector.AddScore(10);
+			GameDirector.AddScore(GameDirector.meteorScore);
 			GameDirector.kills ++;
 			tempMeteor.SendMessage("Explode");
 		}
@@ -1727,7 +1723,7 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	
-	private void PopCombo(string index) {
+	private void PopCombo(string spriteName) {
 		popupObj.SetActiveRecursively(true);
 		if(revving) {
 			popupObj.animation["Combo"].speed = 0.333f;
@@ -1735,7 +1731,7 @@ public class GameManager : MonoBehaviour {
 		else {
 			popupObj.animation["Combo"].speed = 1;
 		}
-		popupNumber.spriteName = index;
+		popupNumber.spriteName = spriteName;
 		StartCoroutine("HidePopup", 1.0f);
 	}
 	
@@ -1957,16 +1953,16 @@ public class GameManager : MonoBehaviour {
 			// overlapMasks hold layer numbers that are turned into a single-layer bitmask.
 			int mask = 1 << overlapMasks[enemyType] ;
 			
-			int cont = 0;
+			int attempts = 0;
 			
 			Vector3 testPosition = randomPosition;
-			Vector3 saw = Vector3.zero;
+			Vector3 sawDirection = Vector3.zero;
 			
 			// Saws are checked for overlap 5 units from the centre along their direction, not at
 			// their spawn point.
 			if(enemyType == 2) {
-				saw = randomPosition.normalized;
-				testPosition = saw * 5;
+				sawDirection = randomPosition.normalized;
+				testPosition = sawDirection * 5;
 				testPosition = new Vector3(testPosition.x, testPosition.y, 0.57f);
 			}
 			
@@ -1977,14 +1973,14 @@ public class GameManager : MonoBehaviour {
 				testPosition = randomPosition;
 			
 				if(enemyType == 2) {
-					saw = randomPosition.normalized;
-					testPosition = saw * 5;
+					sawDirection = randomPosition.normalized;
+					testPosition = sawDirection * 5;
 					testPosition = new Vector3(testPosition.x, testPosition.y, 0.57f);
 				}
 				
-				cont++;
+				attempts++;
 				// Gives up after 31 tries and spawns at the last position even if it overlaps.
-				if(cont > 30) {break;}
+				if(attempts > 30) {break;}
 			}
 			
 			gotStoredEnemyIndex = false;
@@ -1996,11 +1992,6 @@ public class GameManager : MonoBehaviour {
 			
 			
 			lastSpawnTime = Time.time;
-			
-			int minLevelRange = GameDirector.kills;
-			int maxLevelRange = minLevelRange + 20;
-			
-			float check = meteorit1SpeedValue;
 		}
 	}
 	
@@ -2041,13 +2032,13 @@ public class GameManager : MonoBehaviour {
 	
 
 	private void Pop() {
-		Vector3 poper = planet.transform.localScale;
+		Vector3 scale = planet.transform.localScale;
 		
 		if(!grown) {
-			if(poper.x < planetMaxScale.x) {
-				poper = new Vector3(poper.x += growSpeed * Time.deltaTime, poper.y += growSpeed * Time.deltaTime, poper.z += growSpeed * Time.deltaTime);
+			if(scale.x < planetMaxScale.x) {
+				scale = new Vector3(scale.x += growSpeed * Time.deltaTime, scale.y += growSpeed * Time.deltaTime, scale.z += growSpeed * Time.deltaTime);
 				
-				planet.transform.localScale = poper;
+				planet.transform.localScale = scale;
 			}
 			else {
 				grown = true;
@@ -2056,10 +2047,10 @@ public class GameManager : MonoBehaviour {
 		}
 		
 		if(grown) {
-			if(poper.x > 1) {
-				poper = new Vector3(poper.x -= shrinkSpeed * Time.deltaTime, poper.y -= shrinkSpeed * Time.deltaTime, poper.z -= shrinkSpeed * Time.deltaTime);
+			if(scale.x > 1) {
+				scale = new Vector3(scale.x -= shrinkSpeed * Time.deltaTime, scale.y -= shrinkSpeed * Time.deltaTime, scale.z -= shrinkSpeed * Time.deltaTime);
 				
-				planet.transform.localScale = poper;
+				planet.transform.localScale = scale;
 			}
 			else {
 				poped = true;
@@ -2080,13 +2071,12 @@ public class GameManager : MonoBehaviour {
 	
 	public void SpawnEnemyTutorial(int enemyIndex, float myAngle) {
 		GameObject enemyToSpawn = enemies[enemyIndex];
-		float a = myAngle;
 		
 		float[] tutorialSpawnRadiuses = { 14f, 14f, 1f, 14f };
 		
 		// Tutorial angles are in degrees and converted to radians, unlike GetSpawnPosition.
-		spawnPoint.x = originPoint.x + tutorialSpawnRadiuses[enemyIndex] * Mathf.Cos (a * Mathf.PI/180);
-		spawnPoint.y = originPoint.y + tutorialSpawnRadiuses[enemyIndex] * Mathf.Sin (a * Mathf.PI/180);
+		spawnPoint.x = originPoint.x + tutorialSpawnRadiuses[enemyIndex] * Mathf.Cos (myAngle * Mathf.PI/180);
+		spawnPoint.y = originPoint.y + tutorialSpawnRadiuses[enemyIndex] * Mathf.Sin (myAngle * Mathf.PI/180);
 		
 		Vector3 finalSpawnPosition = new Vector3(spawnPoint.x, spawnPoint.y, Random.Range(zPositions[enemyIndex], zPositions[enemyIndex] + 0.15f));
 		

@@ -323,14 +323,14 @@ public class MasterManager : MonoBehaviour
             Destroy(go.gameObject);
         }
 
-        GameObject[] heaterEnemis = GameObject.FindGameObjectsWithTag("HeaterEnemy");
-        foreach(GameObject go in heaterEnemis)
+        GameObject[] heaterEnemies = GameObject.FindGameObjectsWithTag("HeaterEnemy");
+        foreach(GameObject go in heaterEnemies)
         {
             Destroy(go.gameObject);
         }
 
-        GameObject[] sawEnemis = GameObject.FindGameObjectsWithTag("SawEnemy");
-        foreach(GameObject go in sawEnemis)
+        GameObject[] sawEnemies = GameObject.FindGameObjectsWithTag("SawEnemy");
+        foreach(GameObject go in sawEnemies)
         {
             Destroy(go.gameObject);
         }
