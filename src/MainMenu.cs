@@ -481,10 +481,10 @@ public class MainMenu : MonoBehaviour
     /// Pulses an animator bool for 0.1 s so the camera takes a single transition and does not loop
     /// it.
     /// </summary>
-    IEnumerator TurnOffCameraBool(string myBool)
+    IEnumerator TurnOffCameraBool(string boolName)
     {
         yield return new WaitForSeconds(.1f);
-        cameraAnim.SetBool(myBool, false);
+        cameraAnim.SetBool(boolName, false);
     }
 
     /// <summary>

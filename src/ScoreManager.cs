@@ -122,11 +122,7 @@ public class ScoreManager : MonoBehaviour
 		scorePoints = PlayerPrefs.GetInt("GameScore");
 			
 		// Prepare variables	
-		int totalScore_alt = 0;
-		int level_alt = level;
-		int deathCount_alt = deathCount;
-		int streak_alt = streak;
-		int playedGames_alt = playedGames;
+		int highScore = 0;
 		unlockedSaw = false;
 		unlockedHeater = false;
 		heaterPopOn = false;
@@ -143,12 +139,12 @@ public class ScoreManager : MonoBehaviour
 		{
 			PlayerPrefs.SetInt("HighScore", totalScore);
 			gotHighScore = true;
-			totalScore_alt = totalScore;
+			highScore = totalScore;
 			googleScript.PostScore(totalScore);
 			Debug.Log("Reporting Score");
 		} else						// No high score
 		{
-			totalScore_alt = PlayerPrefs.GetInt("HighScore");
+			highScore = PlayerPrefs.GetInt("HighScore");
 			gotHighScore = false;
 		}
 		
@@ -164,7 +160,7 @@ public class ScoreManager : MonoBehaviour
 		scoreValue.text = "0";
 		highscoreValue.text = "0";
 		totalKillsValue.text = deathCount.ToString();
-		streakValue.text = streak_alt.ToString();
+		streakValue.text = streak.ToString();
 		currentCoins.text = "0";
 		totalCoins.text = "0";
 		unlockPopup.SetActive(false);
@@ -175,7 +171,7 @@ public class ScoreManager : MonoBehaviour
 		GameDirector.PlaySound(Sounds.SoundClips.PointsTally);
 		StartCoroutine(RankUp(scoreBaseValue, totalScore, scoreValue));
 		// With no new record, this label counts up to the stored high score.
-		StartCoroutine(RankUp(highScoreBaseValue, totalScore_alt, highscoreValue));
+		StartCoroutine(RankUp(highScoreBaseValue, highScore, highscoreValue));
 			
 		// Coins
 		currentCoinsTarget = totalScore;
@@ -211,28 +207,28 @@ public class ScoreManager : MonoBehaviour
 		}
 		
 		// Show in game upgrade tutorial
-		int tempTimes = PlayerPrefs.GetInt("UpgradeSceneVisits");
-		if(tempTimes == 0)
+		int visits = PlayerPrefs.GetInt("UpgradeSceneVisits");
+		if(visits == 0)
 		{
-			tempTimes = 1;
-			PlayerPrefs.SetInt("UpgradeSceneVisits", tempTimes);
+			visits = 1;
+			PlayerPrefs.SetInt("UpgradeSceneVisits", visits);
 		}
 	}
 	
-	private IEnumerator RankUp(float baseValue, float goalValue, UILabel tempLabel)
+	private IEnumerator RankUp(float baseValue, float goalValue, UILabel label)
 	{
-		float adValue = goalValue - baseValue;
+		float gap = goalValue - baseValue;
 		while(baseValue < goalValue)
 		{
 			// Each frame adds half the original gap scaled by frame time, so the count reaches the
 			// target in about two seconds whatever the frame rate; it may overshoot, which the
 			// clamp below corrects.
-			baseValue += adValue * Time.deltaTime * 0.5f;	
-			tempLabel.text = ((int)baseValue).ToString();
+			baseValue += gap * Time.deltaTime * 0.5f;	
+			label.text = ((int)baseValue).ToString();
 			yield return null;
 		}
 		baseValue = goalValue;
-		tempLabel.text = baseValue.ToString();
+		label.text = baseValue.ToString();
 		// Set by whichever tally finishes first, so SetRankCoroutine can start before the slower
 		// tallies reach their targets.
 		rankUpComplete = true;
@@ -322,12 +318,12 @@ public class ScoreManager : MonoBehaviour
 		coinsAd2.SetActive(false);
 		buttons.SetActive(true);
 		
-		int tempIndex = upgradeScript.CheckNewUpgradeAvailable();
-		if(tempIndex > 0)
+		int newUpgradeCount = upgradeScript.CheckNewUpgradeAvailable();
+		if(newUpgradeCount > 0)
 		{
 			buttonUpgradeAnim.SetActive(true);
 			upgradesAmountLabel.gameObject.SetActive(true);
-			upgradesAmountLabel.text = tempIndex.ToString();
+			upgradesAmountLabel.text = newUpgradeCount.ToString();
 		}
 		else 
 		{
@@ -355,12 +351,12 @@ public class ScoreManager : MonoBehaviour
 		}
 		
 		buttons.SetActive(true);
-		int tempIndex = upgradeScript.CheckNewUpgradeAvailable();
-		if(tempIndex > 0)
+		int newUpgradeCount = upgradeScript.CheckNewUpgradeAvailable();
+		if(newUpgradeCount > 0)
 		{
 			buttonUpgradeAnim.SetActive(true);
 			upgradesAmountLabel.gameObject.SetActive(true);
-			upgradesAmountLabel.text = tempIndex.ToString();
+			upgradesAmountLabel.text = newUpgradeCount.ToString();
 		}
 		else 
 		{
@@ -524,12 +520,12 @@ public class ScoreManager : MonoBehaviour
 		buttonLB.SetActive(true);
 		buttonRestart.SetActive(true);
 
-		int tempIndex = upgradeScript.CheckNewUpgradeAvailable();
-		if(tempIndex > 0)
+		int newUpgradeCount = upgradeScript.CheckNewUpgradeAvailable();
+		if(newUpgradeCount > 0)
 		{
 			buttonUpgradeAnim.SetActive(true);
 			upgradesAmountLabel.gameObject.SetActive(true);
-			upgradesAmountLabel.text = tempIndex.ToString();
+			upgradesAmountLabel.text = newUpgradeCount.ToString();
 		}
 		else 
 		{

@@ -58,9 +58,9 @@ public class UpgradeButton : MonoBehaviour
 	{
 	}
 	
-	public void SetUnlockedVisual(bool on)
+	public void SetUnlockedVisual(bool unlocked)
 	{
-		unlockedVisual.SetActive(on);
-		glow.SetActive(on);
+		unlockedVisual.SetActive(unlocked);
+		glow.SetActive(unlocked);
 	}
 }
