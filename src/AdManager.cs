@@ -181,19 +181,19 @@ public class AdManager : MonoBehaviour
 
 	IEnumerator GetAdSetting()
 	{
-		WWW GetScoresAttempt = new WWW(GetAdSettingURL); 
-		yield return GetScoresAttempt;
+		WWW adSettingRequest = new WWW(GetAdSettingURL); 
+		yield return adSettingRequest;
 
-		if (GetScoresAttempt.error != null)
+		if (adSettingRequest.error != null)
 		{
-			Debug.Log ("Couldnt get Ad Setting " + GetScoresAttempt.error);
+			Debug.Log ("Couldnt get Ad Setting " + adSettingRequest.error);
 			// On a request error, this falls back to 0, the alternating mode.
 			adSettingIndexDefault = 0;
 		}
 		else
 		{
 			// Non-numeric text makes int.Parse throw, leaving the previous value in place.
-			adSettingIndexDefault = int.Parse(GetScoresAttempt.text);
+			adSettingIndexDefault = int.Parse(adSettingRequest.text);
 			Debug.Log ("AD SETTING " + adSettingIndexDefault);
 		}
 

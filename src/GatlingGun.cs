@@ -368,8 +368,8 @@ public class GatlingGun : MonoBehaviour
 	
 	void SpawnBullet (Transform spawner)
 	{
-		GameObject newExplosion = (GameObject)Instantiate(projectile, spawner.transform.position, Quaternion.LookRotation(transform.position));
-		Projectile script = newExplosion.GetComponent<Projectile>();
+		GameObject newBullet = (GameObject)Instantiate(projectile, spawner.transform.position, Quaternion.LookRotation(transform.position));
+		Projectile script = newBullet.GetComponent<Projectile>();
 		script.direction = transform.forward;
 		script.upDirection = transform.up;
 	}

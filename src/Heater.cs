@@ -94,14 +94,14 @@ public class Heater : MonoBehaviour
 		
 		onVisual.SetActive(false);
 		overchargeVis.SetActive(false);
-		int gunTier = DataManager.heaterLvl;
-		if(gunTier > 0) 
+		int heaterTier = DataManager.heaterLvl;
+		if(heaterTier > 0) 
 		{
 			foreach(GameObject temp in visualTiers)
 			{
 				temp.SetActive(false);
 			}
-			visualTiers[gunTier-1].SetActive(true);		
+			visualTiers[heaterTier-1].SetActive(true);		
 		}
 	}
 	

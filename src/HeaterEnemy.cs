@@ -176,10 +176,10 @@ public class HeaterEnemy : MonoBehaviour
 			{
 				// With step 14, health 55 gives index 3; a pop happens whenever that differs from
 				// aliensAlive+1.
-				int newInde = Mathf.FloorToInt(health/alienIndexStep);
+				int newIndex = Mathf.FloorToInt(health/alienIndexStep);
 				// At most one alien pops per frame, so a large health drop in one frame catches up
 				// over the following frames.
-				if (newInde != aliensAlive+1)
+				if (newIndex != aliensAlive+1)
 				{
 					GameDirector.PlaySound(icePopSounds[icePopSounds.Length-(aliensAlive+1)], false);
 					aliens[aliensAlive].gameObject.SetActive(false);
@@ -350,9 +350,9 @@ public class HeaterEnemy : MonoBehaviour
 			
 			// Z is flattened so the crack sits in the planet's 2D plane.
 			colPoint =  new Vector3(colPoint.x, colPoint.y, 0);
-			GameObject c = (GameObject)Instantiate(crack, colPoint, crack.transform.rotation);
-			c.transform.LookAt(planet.transform.position, Vector3.left);
-			c.transform.parent = planet.transform;
+			GameObject crackGO = (GameObject)Instantiate(crack, colPoint, crack.transform.rotation);
+			crackGO.transform.LookAt(planet.transform.position, Vector3.left);
+			crackGO.transform.parent = planet.transform;
 			
 			
 			GameDirector.PlaySound(Sounds.SoundClips.icePlanetImpact, false);

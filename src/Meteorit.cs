@@ -287,7 +287,7 @@ public class Meteorit : MonoBehaviour {
 					
 					speed *= 2;
 					
-					GameDirector.AddScore(10);
+					GameDirector.AddScore(GameDirector.meteorScore);
 					if(!isRampageEnemy) {
 						GameDirector.kills++;
 					}
@@ -410,11 +410,11 @@ public class Meteorit : MonoBehaviour {
 	
 	public void ActivateFreeze () {
 		
-		Vector3 vector = myTransform.position;
+		Vector3 position = myTransform.position;
 		
 		// Frozen only inside the 12 by 9 area around the origin; anything outside is removed
 		// rather than left frozen off screen.
-		if(vector.x < xLimit && vector.x > -xLimit && vector.y > -yLimit && vector.y < yLimit) {
+		if(position.x < xLimit && position.x > -xLimit && position.y > -yLimit && position.y < yLimit) {
 			freeze.gameObject.active = true;
 			freezeOn = true;
 		}else {

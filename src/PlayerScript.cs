@@ -119,22 +119,20 @@ public class PlayerScript : MonoBehaviour {
 				touch = Input.GetTouch(0);
 				
 				Vector2 pos = touch.position;
-				float oldNormalize = pos.y/screenHeight;
-				float oldNormalizeDelta = oldTouchPos.y/screenHeight;
+				float normalizedY = pos.y/screenHeight;
+				float oldNormalizedY = oldTouchPos.y/screenHeight;
 				
 				// Only the vertical drag counts, as a fraction of screen height per frame, times
 				// 700; the first frame of a touch gives 0 so the previous touch's position causes
 				// no jump.
-				delta = (oldNormalize-oldNormalizeDelta);
+				delta = (normalizedY-oldNormalizedY);
 				
 				if(!hasTouch) {
 					hasTouch = true;
 					delta = 0;
 				}
 				
-				float multi = 700f;
-				
-				delta *= multi;
+				delta *= 700f;
 				
 				totalDelta += Mathf.Abs(delta);
 				
@@ -194,10 +192,10 @@ public class PlayerScript : MonoBehaviour {
 		int slot3 = 2;
 		int slot4 = 0;
 		
-		int[] _Slots = new int[] {slot1, slot2, slot3, slot4};
+		int[] slotTypes = new int[] {slot1, slot2, slot3, slot4};
 
-		for(int i = 0; i < _Slots.Length; i++) {
-			switch(_Slots[i]) {
+		for(int i = 0; i < slotTypes.Length; i++) {
+			switch(slotTypes[i]) {
 			case 0:
 				break;
 			case 1:

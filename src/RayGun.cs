@@ -87,8 +87,7 @@ public class RayGun : MonoBehaviour {
 					print("explode");
 					Destroy(hit.transform.gameObject);
 					Instantiate(ufoExplosionObject, hit.transform.position, ufoExplosionObject.transform.rotation);
-					// Score is a fixed 10 here; the ufoScoreValue field is not used.
-					GameDirector.AddScore(10);
+					GameDirector.AddScore(ufoScoreValue);
 					GameDirector.kills++;
 					GameManager.comboChain ++;
 				}
@@ -108,7 +107,7 @@ public class RayGun : MonoBehaviour {
 				if(rayTime > deathTime && !GameDirector.gameOver){
 					Destroy(hit.transform.gameObject);
 					Instantiate(ufoExplosionObject, hit.transform.position, ufoExplosionObject.transform.rotation);
-					GameDirector.AddScore(10);
+					GameDirector.AddScore(GameDirector.meteorScore);
 					GameDirector.kills++;
 					GameManager.comboChain ++;
 				}

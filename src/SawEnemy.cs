@@ -184,10 +184,10 @@ public class SawEnemy : MonoBehaviour {
 		
 		while(glowAnim.color.a < 1){
 			
-			float i = glowAnim.color.a;
-			i += 2 * Time.deltaTime;
+			float alpha = glowAnim.color.a;
+			alpha += 2 * Time.deltaTime;
 			
-			glowAnim.color = new Color(1f, 1f, 1f, i);
+			glowAnim.color = new Color(1f, 1f, 1f, alpha);
 			
 			yield return null;
 		}

@@ -258,23 +258,23 @@ public class StoreManager2 : MonoBehaviour
 	/// </summary>
 	void SetWeapon()
 	{
-		int isInStore = 0;
+		int owned = 0;
 		switch(beltIndex)
 		{
 		case 1:
-			isInStore = slots[slotIndex - 1].storeLaser1;
+			owned = slots[slotIndex - 1].storeLaser1;
 			break;
 		case 2:
-			isInStore = slots[slotIndex - 1].jC1;
+			owned = slots[slotIndex - 1].jC1;
 			break;
 		case 3:
-			isInStore = slots[slotIndex - 1].storeLaser2;
+			owned = slots[slotIndex - 1].storeLaser2;
 			break;
 		case 4:
-			isInStore = slots[slotIndex - 1].jC2;
+			owned = slots[slotIndex - 1].jC2;
 			break;
 		}
-		if(isInStore == 1)
+		if(owned == 1)
 		{
 			buyButtonBackground.spriteName = "lab_select_normal";
 			buyButtonChecked.spriteName = "lab_select_selected";

@@ -188,8 +188,7 @@ public class Tentacle : MonoBehaviour
         isTutorialDisabled = false;
         tutorialMode = false;
         StopAllCoroutines();
-        var time = tentacleIndex * 3F;
-        StartCoroutine(OffsetMove(time));
+        StartCoroutine(OffsetMove(tentacleIndex * intervalOffset));
     }
 
 
@@ -198,8 +197,7 @@ public class Tentacle : MonoBehaviour
     /// </summary>
     private void SetSpeed(bool slower)
     {
-        var speed = fastSpeed; 
-        speedForward = speed;
+        speedForward = fastSpeed;
     }
 
     void Update()
