@@ -126,7 +126,7 @@ public class BloodParticle : MonoBehaviour {
 					{
 						if(type == 3)
 						{
-							spriteId =  16;
+							spriteId = bloodPoolStartPngIndex;
 							isBloodPool = true;
 							transform.localScale = new Vector3(Random.Range(0.8f,1f), Random.Range(0.8f,1f), Random.Range(0.8f,1f));
 							transform.localEulerAngles = new Vector3(Random.Range(0f,360f), Random.Range(0f,360f), Random.Range(0f,360f));

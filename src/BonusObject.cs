@@ -96,8 +96,7 @@ public class BonusObject : MonoBehaviour
 		spawnPoint.x = originPoint.x + directionRadius * Mathf.Cos(_radian);
 		spawnPoint.y = originPoint.y + directionRadius * Mathf.Sin(_radian);
 
-		Vector3 _dir = new Vector3(spawnPoint.x, spawnPoint.y, -0.6f);
-		directionPosition = _dir;
+		directionPosition = new Vector3(spawnPoint.x, spawnPoint.y, -0.6f);
 	}
 
 	Vector3 Move (Vector3 _start, Vector3 _end, float distance)

@@ -27,9 +27,8 @@ public class BossBloodParticleSystem : MonoBehaviour
 
 		particlesPool [particleIndex].SetActive (true);
 		particlesPool [particleIndex].SendMessage("Init", 2);
-		Vector3 _moveDir = impactPoint.forward; 
 		particlesPool [particleIndex].transform.position = impactPoint.position;
-		particlesPool [particleIndex].transform.forward = _moveDir * 1;
+		particlesPool [particleIndex].transform.forward = impactPoint.forward * 1;
 		// Adds up to 120 degrees of random spread either way on x to the impact direction.
 		particlesPool [particleIndex].transform.localEulerAngles = new Vector3(particlesPool [particleIndex].transform.localEulerAngles.x + 
 		                                                                       Random.Range(-120f, 120f), particlesPool [particleIndex].transform.localEulerAngles.y, 90);

@@ -37,9 +37,9 @@ public class Explosion : MonoBehaviour
 		}
 	}
 
-	void SetAlpha (float index)
+	void SetAlpha (float alpha)
 	{
-		bigExp.color = new Color (1, 1, 1, index);
-		smallExp1.color = new Color (1, 1, 1, index);
+		bigExp.color = new Color (1, 1, 1, alpha);
+		smallExp1.color = new Color (1, 1, 1, alpha);
 	}
 }

@@ -63,8 +63,7 @@ public class Projectile : MonoBehaviour {
 		
 		if(other.tag == "Ufo"){
 			
-			float myDmg = dmg;
-			other.GetComponent<Ufo>().GetBulletDamage(myDmg);
+			other.GetComponent<Ufo>().GetBulletDamage(dmg);
 			// The bullet is destroyed on the first hit, so one bullet never damages two targets.
 			Destroy(gameObject);
 		}

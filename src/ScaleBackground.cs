@@ -17,7 +17,7 @@ public class ScaleBackground : MonoBehaviour
 	{
 		scale = transform.localScale;
 		
-		float deviceAspect = (float)Screen.width / (float)Screen.height;
+		float deviceAspect = (float)Screen.width / Screen.height;
 		// Screens wider than the 4:3 reference grow the scale by the difference and narrower ones
 		// shrink it, e.g. 16:9 is about 1.778, giving 1.445 times the scale.
 		if (deviceAspect >= aspect)

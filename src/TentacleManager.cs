@@ -8,9 +8,6 @@ public class TentacleManager : MonoBehaviour {
 	
 	float speed;
 	float speedMin = 1f;
-	/// <summary>
-	/// The identifier is spelled minTreshold.
-	/// </summary>
 	float minTreshold = 1f;
 	float speedMax = 6f;
 	
