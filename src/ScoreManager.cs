@@ -116,9 +116,7 @@ public class ScoreManager : MonoBehaviour
 		PlayerPrefs.SetInt("TotalKills", deathCount);
 		
 		// Score depending on level and streak
-		int level = PlayerPrefs.GetInt("Level");
 		int streak = PlayerPrefs.GetInt("Streak");
-		int playedGames = PlayerPrefs.GetInt("PlayedGames");
 		scorePoints = PlayerPrefs.GetInt("GameScore");
 			
 		// Prepare variables	
